@@ -68,7 +68,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!f.Attributes.HasFlag(FieldAttributes.NotSerialized) && (f.IsPublic || t.Assembly == typeof(Object).Assembly))
+					if (!f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || t.Assembly == typeof(Object).Assembly))
 					{
 						object value = f.GetValue(from);
 						f.SetValue(to, value is Object o && map.TryGetValue(o, out Object inClone) ? inClone : value);
