@@ -79,8 +79,8 @@ public static class Scene_Loader
 		game.AllUIElements = new[] { game.PlayerWon_Object, game.EnemyWon_Object, game.PlayerScore_Object, game.EnemyScore_Object, game.PlayerCurrency_Object, game.CurrentWave_Object, game.NextRound_Object, units };
 
 		// Unit prefabs: walking kinds with MaxPosition 0, the kinds that stay in place Static
-		Transform knight = Prefab("Knight", 1, u => { u.ID = 0; u.HP = 60; u.MovementSpeed = 2; u.AttackSpeed = 1.2f; u.AttackRange = 1; u.MeleeDamage = 15; u.TowerDamage = 10; u.PlacementPrice = 10; });
-		Transform archer = Prefab("Archer", 1, u => { u.ID = 1; u.HP = 40; u.MovementSpeed = 1.5f; u.AttackSpeed = 1.5f; u.AttackRange = 6; u.ProjectileType = true; u.ProjectileDamage = 10; u.ProjectileSpeed = 12; u.TowerDamage = 10; u.PlacementPrice = 15; });
+		Transform knight = Prefab("Knight", 1, u => { u.ID = 0; u.HP = 60; u.MovementSpeed = 2; u.AttackSpeed = 1.2f; u.AttackRange = 1; u.MeleeDamage = 15; u.TowerDamage = 5; u.PlacementPrice = 10; });
+		Transform archer = Prefab("Archer", 1, u => { u.ID = 1; u.HP = 40; u.MovementSpeed = 1.5f; u.AttackSpeed = 1.5f; u.AttackRange = 6; u.ProjectileType = true; u.ProjectileDamage = 10; u.ProjectileSpeed = 12; u.TowerDamage = 5; u.PlacementPrice = 15; });
 		Transform generator = Prefab("Generator", 1, u => { u.ID = 2; u.Static = true; u.HP = 40; u.SupportType = true; u.SupportOverTime = true; u.SupportOverTimeAmount = 4; u.SupportCurrency = 5; u.PlacementPrice = 20; });
 		Transform turret = Prefab("Turret", 1, u => { u.ID = 3; u.Static = true; u.HP = 80; u.AttackSpeed = 2; u.AttackRange = 7; u.ProjectileType = true; u.ProjectileDamage = 12; u.ProjectileSpeed = 12; u.PlacementPrice = 25; });
 		player.Units_Prefabs = new[] { knight, archer, generator, turret };
@@ -88,7 +88,7 @@ public static class Scene_Loader
 
 		// Enemy waves
 		AI_Units ai = Make("Enviroment").AddComponent<AI_Units>();
-		ai.Waves = new[] { new Wave { Enemies = 6, SpawnTime = 3 }, new Wave { Enemies = 8, SpawnTime = 2.5f } };
+		ai.Waves = new[] { new Wave { Enemies = 8, SpawnTime = 3 }, new Wave { Enemies = 10, SpawnTime = 2.5f } };
 		ai.Units = new UnitGroups { Easy = new[] { knight.gameObject, archer.gameObject }, Medium = new[] { turret.gameObject }, Hard = new[] { turret.gameObject } };
 	}
 
