@@ -26,7 +26,7 @@ public static class Scene_Loader
 		ScreenShake shake = camera.AddComponent<ScreenShake>();
 		shake.duration = 0.5f;
 		shake.magnitude = 0.3f;
-		Camera_Scripts = new MonoBehaviour[] { game, scenes, player, shake };
+		Camera_Scripts = new MonoBehaviour[] { game, scenes, player };
 		Make("EventSystem").AddComponent<EventSystem>();
 		player.UseGamepad = useGamepad;
 		player.EnableMech = true;
