@@ -88,7 +88,7 @@ public static class Scene_Loader
 
 		// Enemy waves
 		AI_Units ai = Make("Enviroment").AddComponent<AI_Units>();
-		ai.Waves = new[] { new Wave { Enemies = 8, SpawnTime = 3 }, new Wave { Enemies = 10, SpawnTime = 2.5f } };
+		ai.Waves = new[] { new Wave { Enemies = 8, SpawnTime = 3, ChanceForMedium = 10 }, new Wave { Enemies = 10, SpawnTime = 2.5f, ChanceForMedium = 10, ChanceForHard = 5 } };
 		ai.Units = new UnitGroups { Easy = new[] { knight.gameObject, archer.gameObject }, Medium = new[] { turret.gameObject }, Hard = new[] { turret.gameObject } };
 	}
 

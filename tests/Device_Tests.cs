@@ -55,7 +55,7 @@ public class Device_Tests
 		while (run.MoveNext())
 		{
 			frames++;
-			Assert.True(Math.Abs(camera.position.x) <= shake.magnitude && Math.Abs(camera.position.y) <= shake.magnitude && camera.position.z == 0);
+			Assert.True(Math.Abs(camera.position.x) <= shake.magnitude && Math.Abs(camera.position.y - 25) <= shake.magnitude && camera.position.z == 0);
 		}
 		Assert.InRange(frames, 30, 31);
 		Assert.Equal((0f, 25f, 0f), (camera.position.x, camera.position.y, camera.position.z));

@@ -153,6 +153,26 @@ public class Match_Tests
 	}
 
 	[Fact]
+	public void An_Enemy_Comes_Of_The_Hard_Or_Medium_Kinds_By_The_Waves_Chances_And_Else_Of_The_Easy()
+	{
+		Play.Start();
+		Play.Waves(3);
+		AI_Units ai = GameObject.Find("Enviroment").GetComponent<AI_Units>();
+		Transform[] kinds = Camera.main.GetComponent<Player_Controller>().Units_Prefabs;
+		(ai.Units.Easy, ai.Units.Medium, ai.Units.Hard) = (new[] { kinds[0].gameObject }, new[] { kinds[1].gameObject }, new[] { kinds[3].gameObject });
+		(ai.Waves[0].ChanceForMedium, ai.Waves[0].ChanceForHard) = (0, 100);
+		Play.Match();
+		Play.Do("key Space", "frames 1");
+		Play.Until(() => Game_Manager.EnemiesToSpawn == 2);
+
+		(ai.Waves[0].ChanceForMedium, ai.Waves[0].ChanceForHard) = (100, 0);
+		Play.Until(() => Game_Manager.EnemiesToSpawn == 1);
+		ai.Waves[0].ChanceForMedium = 0;
+		Play.Until(() => Game_Manager.EnemiesToSpawn == 0);
+		Assert.Equal(new[] { "Turret", "Archer", "Knight" }, Play.Units("Enemy_Unit").Select(u => u.Name));
+	}
+
+	[Fact]
 	public void Units_Fight_In_Their_Lane_And_A_Killed_Enemy_Pays_Energy()
 	{
 		Play.Start();
@@ -310,19 +330,30 @@ public class Match_Tests
 		Play.Do(Play.Mouse(-20, enemy.transform.position.z), "key A", "frames 2");
 		Unit mech = Assert.Single(Play.Units());
 		Assert.Equal(("Alpha", 0), (mech.Name, Game_Manager.PlayerCurrency));
+		Play.Do("key A", "frames 2");
+		Assert.Equal(mech, Assert.Single(Play.Units()));
 		Play.Until(() => !enemy);
 		Assert.Equal((100, 100), (Game_Manager.PlayerPoints, Game_Manager.EnemyPoints));
 		Play.Until(() => !mech);
 		Assert.Equal(80, Game_Manager.EnemyPoints);
+
+		Play.Do("button Game_Manager.Continue false");
+		Play.Match();
+		Assert.True(Play.Shown("InGame/Units/UnitsToMech"));
 	}
 
 	[Fact]
-	public void Escape_Quits_The_Game_In_A_Match_Only()
+	public void Escape_Quits_The_Game_In_A_Match_Only_And_Saves_Progress()
 	{
-		Play.Start();
+		Play.Start("PlayerCoins=20");
+		Play.Do("button Scenes_Manager.Laboratory", "button Scenes_Manager.Upgrade_UnitHP");
 		Assert.True(Play.Do("key Escape", "frames 1"));
 		Play.Match();
 		Assert.False(Play.Do("key Escape", "frames 1"));
+
+		Play.Start(null);
+		Play.Do("button Scenes_Manager.Laboratory");
+		Assert.Equal(("COINS: 14", "1/10"), (Play.Text("Menu/Coins/Text"), Play.Text("Menu/Unit_HP/Level/Text")));
 	}
 }
 

@@ -37,7 +37,7 @@ static class Play
 	{
 		AI_Units ai = GameObject.Find("Enviroment").GetComponent<AI_Units>();
 		Array.ForEach(ai.Waves, w => w.Enemies = enemies);
-		ai.Units.Medium = ai.Units.Easy = kind < 0 ? ai.Units.Easy : new[] { Camera.main.GetComponent<Player_Controller>().Units_Prefabs[kind].gameObject };
+		ai.Units.Hard = ai.Units.Medium = ai.Units.Easy = kind < 0 ? ai.Units.Easy : new[] { Camera.main.GetComponent<Player_Controller>().Units_Prefabs[kind].gameObject };
 		Game_Manager.EnemiesToSpawn = enemies;
 	}
 

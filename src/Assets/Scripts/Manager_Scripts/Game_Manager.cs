@@ -229,6 +229,7 @@ public class Game_Manager : MonoBehaviour
 
             if(Input.GetKeyUp(KeyCode.Escape))
             {
+                Player_Data.SaveData();
                 Application.Quit();
             }
 
@@ -302,6 +303,7 @@ public class Game_Manager : MonoBehaviour
         EnemyWon = false;
 
         Player_Controller.CanGainCoins = true;
+        Player_Controller.CanSpawnMech = true;
         Player_Controller.UnitsToMech = 15;
         Player_Controller.CurrentUnitsToMech = 0;
 

@@ -49,8 +49,17 @@ public class AI_Units : MonoBehaviour
 
 					// Default Spawn Unit is easy
 					int RandomID = UnityEngine.Random.Range(0, Units.Easy.Length);
-					// 10% chance for medium
-					if (UnityEngine.Random.Range(0, 100) > 90)
+					int Chance = UnityEngine.Random.Range(0, 100);
+					// The wave's chance for hard
+					if (Chance < Waves[Game_Manager.CurrentWave].ChanceForHard)
+					{
+						RandomID = UnityEngine.Random.Range(0, Units.Hard.Length);
+
+						// Spawns units at random positions
+						Unit = Instantiate(Units.Hard[RandomID].transform, new Vector3(30 + Units.Hard[RandomID].GetComponent<Unit>().SpawnOffset, 1, UnityEngine.Random.Range(-11, 11)), Quaternion.identity) as Transform;
+					}
+					// The wave's chance for medium
+					else if (Chance < Waves[Game_Manager.CurrentWave].ChanceForHard + Waves[Game_Manager.CurrentWave].ChanceForMedium)
 					{
 						RandomID = UnityEngine.Random.Range(0, Units.Medium.Length);
 

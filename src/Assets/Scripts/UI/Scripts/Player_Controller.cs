@@ -151,7 +151,7 @@ public class Player_Controller : MonoBehaviour
 			}
 
 			// Spawns mech
-			if (EnableMech && CurrentUnitsToMech >= UnitsToMech && Input.GetKeyUp(KeyCode.A))
+			if (EnableMech && CanSpawnMech && CurrentUnitsToMech >= UnitsToMech && Input.GetKeyUp(KeyCode.A))
 			{
 				// Removes all player units
 				GameObject[] PlayerUnits = GameObject.FindGameObjectsWithTag("Player_Unit");
