@@ -501,10 +501,10 @@ public class Unit : MonoBehaviour {
             {
                 if (PlayerUnit)
                 {
-                    Game_Manager.Player_StaticAliveEnemies--;
+                    Game_Manager.Player_StaticAliveUnits--;
                 }else
                 {
-                    Game_Manager.Enemy_StaticAliveEnemies--;
+                    Game_Manager.Enemy_StaticAliveUnits--;
                 }
             }
 

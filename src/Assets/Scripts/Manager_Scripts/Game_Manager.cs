@@ -31,8 +31,8 @@ public class Game_Manager : MonoBehaviour
     public GameObject[] AllUIElements;
 
     public static int EnemiesToSpawn;
-    public static int Player_StaticAliveEnemies;
-    public static int Enemy_StaticAliveEnemies;
+    public static int Player_StaticAliveUnits;
+    public static int Enemy_StaticAliveUnits;
 
     public static bool IsSpedUp;
 
@@ -288,8 +288,8 @@ public class Game_Manager : MonoBehaviour
         PlayerPoints = 100;
         EnemyPoints = 100;
 
-        Player_StaticAliveEnemies = 0;
-        Enemy_StaticAliveEnemies = 0;
+        Player_StaticAliveUnits = 0;
+        Enemy_StaticAliveUnits = 0;
 
         GetComponent<Scenes_Manager>().UpdateUI();
         

@@ -82,7 +82,7 @@ public class AI_Units : MonoBehaviour
 					// If placed unit is static
 					if (Unit.GetComponent<Unit>().Static)
 					{
-						Game_Manager.Enemy_StaticAliveEnemies++;
+						Game_Manager.Enemy_StaticAliveUnits++;
 					}
 
 					// Removes one enemy from the count
@@ -99,7 +99,7 @@ public class AI_Units : MonoBehaviour
 				}
 			}
 			// Else -> verify no player units and no enemy units (The game will only proceed if no units left!)
-			else if (GameObject.FindGameObjectsWithTag("Enemy_Unit").Length <= 0 && GameObject.FindGameObjectsWithTag("Player_Unit").Length - Game_Manager.Player_StaticAliveEnemies <= 0)
+			else if (GameObject.FindGameObjectsWithTag("Enemy_Unit").Length <= 0 && GameObject.FindGameObjectsWithTag("Player_Unit").Length - Game_Manager.Player_StaticAliveUnits <= 0)
 			{
 				// If there is more waves
 				if (Game_Manager.CurrentWave != Game_Manager.Waves - 1)

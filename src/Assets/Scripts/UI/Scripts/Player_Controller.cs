@@ -104,7 +104,7 @@ public class Player_Controller : MonoBehaviour
 						// If placed unit is static
 						if (Unit.GetComponent<Unit>().Static)
 						{
-							Game_Manager.Player_StaticAliveEnemies++;
+							Game_Manager.Player_StaticAliveUnits++;
 						}
 
 						CurrentUnitsToMech++;
