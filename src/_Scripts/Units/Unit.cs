@@ -131,26 +131,26 @@ public class Unit : MonoBehaviour {
         }
         if (!PlayerUnit)
         {
-            float hueMod = 0.7f;
+            float haloAlpha = 0.7f;
             if (SupportType)
             {
-                hueMod = 0.2f;
+                haloAlpha = 0.2f;
             }
             if (DifficultyLevel == 1)
             {
-                Halo.GetComponent<Renderer>().material.color = new Color(Color.red.r, Color.red.g, Color.red.b, hueMod);
+                Halo.GetComponent<Renderer>().material.color = new Color(Color.red.r, Color.red.g, Color.red.b, haloAlpha);
             }
             if (DifficultyLevel == 2)
             {
-                Halo.GetComponent<Renderer>().material.color = new Color(Color.blue.r, Color.blue.g, Color.blue.b, hueMod);
+                Halo.GetComponent<Renderer>().material.color = new Color(Color.blue.r, Color.blue.g, Color.blue.b, haloAlpha);
             }
             if (DifficultyLevel == 3)
             {
-                Halo.GetComponent<Renderer>().material.color = new Color(Color.green.r, Color.green.g, Color.green.b, hueMod);
+                Halo.GetComponent<Renderer>().material.color = new Color(Color.green.r, Color.green.g, Color.green.b, haloAlpha);
             }
             if (DifficultyLevel == 4)
             {
-                Halo.GetComponent<Renderer>().material.color = new Color(Color.yellow.r, Color.yellow.g, Color.yellow.b, hueMod);
+                Halo.GetComponent<Renderer>().material.color = new Color(Color.yellow.r, Color.yellow.g, Color.yellow.b, haloAlpha);
             }
         }
         else
@@ -222,30 +222,30 @@ public class Unit : MonoBehaviour {
             {
                 HealthBar.GetComponent<Renderer>().enabled = true;
             }
-            Vector3 mouseDir = Vector3.left;
-            string s = "Enemy_Unit";
+            Vector3 moveDir = Vector3.left;
+            string friendTag = "Enemy_Unit";
             if (PlayerUnit)
             {
-                mouseDir = Vector3.right;
-                s = "Player_Unit";
+                moveDir = Vector3.right;
+                friendTag = "Player_Unit";
             }
 
             zmovement = 0;
             //Check in front of you
-            if (Physics.Raycast(transform.position - new Vector3(0, 0, transform.localScale.z / 2 + 0.2f), mouseDir, out hit, 2.5f))
+            if (Physics.Raycast(transform.position - new Vector3(0, 0, transform.localScale.z / 2 + 0.2f), moveDir, out hit, 2.5f))
             {
-                if (hit.collider.tag == s)
+                if (hit.collider.tag == friendTag)
                     zmovement = 1;
 
             }
-            else if (Physics.Raycast(transform.position + new Vector3(0, 0, transform.localScale.z / 2 + 0.2f), mouseDir, out hit, 2.5f))
+            else if (Physics.Raycast(transform.position + new Vector3(0, 0, transform.localScale.z / 2 + 0.2f), moveDir, out hit, 2.5f))
             {
-                if (hit.collider.tag == s)
+                if (hit.collider.tag == friendTag)
                     zmovement = -1;                
             }
-            else if (Physics.Raycast(transform.position, mouseDir, out hit, 2.5f))//Check right next to you
+            else if (Physics.Raycast(transform.position, moveDir, out hit, 2.5f))//Check right next to you
             {
-                if (hit.collider.tag == s)
+                if (hit.collider.tag == friendTag)
                 {
                     zmovement = -1;
                 }                
@@ -534,13 +534,13 @@ public class Unit : MonoBehaviour {
 
     void OnTriggerEnter(Collider col)
     {
-        string s = "Enemy_Unit";
+        string enemyTag = "Enemy_Unit";
         if (!PlayerUnit)
         {
-            s = "Player_Unit";
+            enemyTag = "Player_Unit";
         }
 
-        if (inFight && col.gameObject.tag == s && Target != null && inAttackAnimation)
+        if (inFight && col.gameObject.tag == enemyTag && Target != null && inAttackAnimation)
         {
             Target.GetComponent<Unit>().CurrentHP -= MeleeDamage;
             Target.GetComponent<Unit>().inDamagedAnimation = true;
@@ -550,7 +550,7 @@ public class Unit : MonoBehaviour {
         
         if (Mech)
         {
-            if (col.gameObject.tag == s)
+            if (col.gameObject.tag == enemyTag)
             {
                 col.gameObject.GetComponent<Unit>().CurrentHP = 0;
             }
