@@ -120,9 +120,9 @@ public class Unit : MonoBehaviour {
             if (!SupportType)
             {
                 HP += (DifficultyLevel - 1) * (int)(HP / 2f);
-                MeleeDamage += (DifficultyLevel - 1) * (int)((float)MeleeDamage / 2f);
+                MeleeDamage += (DifficultyLevel - 1) * (int)(MeleeDamage / 2f);
                 MovementSpeed += (DifficultyLevel - 1) * 0.25f;
-                ProjectileDamage += (DifficultyLevel - 1) * (int)((float)ProjectileDamage / 2f);
+                ProjectileDamage += (DifficultyLevel - 1) * (int)(ProjectileDamage / 2f);
                 AttackSpeed += (DifficultyLevel - 1) * 0.3f;
                 AttackRange += (DifficultyLevel - 1) * 0.4f;
             }
@@ -194,7 +194,7 @@ public class Unit : MonoBehaviour {
 
 	void Update () {
         HealthBar.transform.position = transform.position + new Vector3(0, 0.5f, transform.localScale.z / 2 + 0.5f);
-        HealthBar.transform.localScale = new Vector3((transform.localScale.x + 0.25f) / (float)HP * CurrentHP, 0.3f, 0.3f);
+        HealthBar.transform.localScale = new Vector3((transform.localScale.x + 0.25f) / HP * CurrentHP, 0.3f, 0.3f);
 
         if (!finishedSetupAnimation)
         {
