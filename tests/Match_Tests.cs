@@ -320,7 +320,7 @@ public class Match_Tests
 		Play.Start();
 		Play.Waves(1);
 		Play.Match();
-		for (int i = 0; i < 15; i++)
+		for (int i = 0; i < Player_Controller.UnitsToMech; i++)
 		{
 			Play.Place(-4 - 3 * (i / 5), -8 + 4 * (i % 5));
 		}
